@@ -5,6 +5,7 @@ using System;
 using System.Globalization;
 using System.Linq;
 using System.Text;
+using System.Text.RegularExpressions;
 using Chess;
 using Chess.GameDecision;
 using UnityEngine;
@@ -208,6 +209,8 @@ public class ChessScene
     /// </summary>
     public string Click(string square, int level)
     {
+        if (!Regex.IsMatch(square, "^[a-h][1-8]$") || level < 0)
+            return "nothing to click at " + square + " " + level + "\n";
         int column = square[0] - 'a';
         int row = square[1] - '1';
         GameObject hit = PieceAt(column, row, level)?.gameObject;
@@ -234,23 +237,35 @@ public class ChessScene
         switch (words[0])
         {
             case "click":
-                return Click(argument, int.Parse(words[2]));
+                if (words.Length < 3 || !int.TryParse(words[2], out int clickLevel))
+                    goto default;
+                return Click(argument, clickLevel);
             case "wait":
-                Engine.RunSeconds(float.Parse(argument, CultureInfo.InvariantCulture));
+                if (!float.TryParse(argument, NumberStyles.Float, CultureInfo.InvariantCulture, out float seconds))
+                    goto default;
+                Engine.RunSeconds(seconds);
                 return "";
             case "key":
-                Engine.PressKey(Enum.Parse<KeyCode>(argument));
+                if (!Enum.TryParse(argument, out KeyCode key))
+                    goto default;
+                Engine.PressKey(key);
                 break;
             case "drag":
-                Engine.HoldMouse(float.Parse(argument, CultureInfo.InvariantCulture), 0);
+                if (!float.TryParse(argument, NumberStyles.Float, CultureInfo.InvariantCulture, out float mouseX))
+                    goto default;
+                Engine.HoldMouse(mouseX, 0);
                 break;
             case "level":
-                LevelSwitcher.Instance.LevelChangeClicked(int.Parse(argument));
+                if (!int.TryParse(argument, out int level))
+                    goto default;
+                LevelSwitcher.Instance.LevelChangeClicked(level);
                 break;
             case "promote":
+                if (!Enum.TryParse(argument, out PieceType pieceType))
+                    goto default;
                 if (!PromotionSelector.Instance.Panel.activeSelf)
                     return "the promotion popup is not open\n";
-                PromotionSelector.Instance.Select((int)Enum.Parse<PieceType>(argument));
+                PromotionSelector.Instance.Select((int)pieceType);
                 break;
             case "music":
                 MusicButton.Switch();
@@ -301,7 +316,11 @@ public class ChessScene
                 for (int column = 0; column < 8; column++)
                 {
                     VisualPiece piece = PieceAt(column, row, level);
-                    screen.Append(' ').Append(piece != null ? Letter(piece) : TileMark(BoardManager.GetVisualTile(column, row, level)));
+                    char mark = TileMark(BoardManager.GetVisualTile(column, row, level));
+                    if (piece == null)
+                        screen.Append(' ').Append(mark);
+                    else
+                        screen.Append(mark == '.' ? ' ' : mark).Append(Letter(piece));
                 }
                 screen.AppendLine();
             }

@@ -1,3 +1,5 @@
+using System;
+using System.IO;
 using System.Linq;
 using Chess;
 using UnityEngine;
@@ -141,6 +143,54 @@ public class RuleTests : GameTest
         Assert.Equal(CheckState.Safe, stalemate.CheckState);
         Assert.True(stalemate.IsGameOver);
         Assert.True(stalemate.IsDraw);
+    }
+
+    /// <summary>Takes every piece off the scene's board but those on the given squares.</summary>
+    private void Keep(params string[] squares)
+    {
+        foreach (Tile tile in Game.Board)
+        {
+            Piece piece = tile.Piece;
+            if (piece != null && !squares.Contains("" + (char)('a' + piece.Column) + (piece.Row + 1)))
+            {
+                Scene.PieceAt(piece.Column, piece.Row, piece.Level).gameObject.SetActive(false);
+                tile.Piece = null;
+            }
+        }
+    }
+
+    /// <summary>Puts a piece on another square of level 0 without ending the turn.</summary>
+    private void Place(string from, string to)
+    {
+        Game.Play(At(from), Scene.PieceAt(from[0] - 'a', from[1] - '1', 0), Tile(to), false);
+    }
+
+    [Fact]
+    public void PromotionAndCastlingEndTheGameOnTheScreenAsTheyDoInTheGame()
+    {
+        Start("--levels", "1");
+        Keep("e1", "h2", "e8", "d8", "d7", "e7", "f7");
+        Place("h2", "h7");
+        StringWriter log = new StringWriter();
+        TextWriter error = Console.Error;
+        Console.SetError(log);
+        Move("h7", "h8");
+        Run("promote Queen", "wait 3");
+        Console.SetError(error);
+        Assert.Equal("CheckMate!", Scene.UI.CheckText.text);
+        Assert.True(Scene.UI.GameOverPanel.activeSelf);
+        Assert.Equal("White wins", Scene.UI.GameOverText.text);
+        Assert.DoesNotContain("AI starts", log.ToString());
+
+        Engine.Clear();
+        Start("--levels", "1", "--black", "human");
+        Keep("e1", "h1", "d1", "e8");
+        Place("d1", "g6");
+        Place("e8", "h8");
+        Move("e1", "g1");
+        Assert.True(Game.IsDraw);
+        Assert.True(Scene.UI.GameOverPanel.activeSelf);
+        Assert.Equal("Draw", Scene.UI.GameOverText.text);
     }
 
     [Fact]

@@ -652,6 +652,14 @@ namespace Chess
 
         public void EndPromotionSelection()
         {
+            SetCheckState(mChessGame.CheckState);
+
+            if (mChessGame.IsGameOver)
+            {
+                SetGameOver(mChessGame.WinnerPlayer, mChessGame.IsDraw);
+                return;
+            }
+
             SetPlayerTurnNotif(mChessGame.CurrentPlayer);
 
             if (mChessGame.IsPlayerHuman(mChessGame.CurrentPlayer))
@@ -687,8 +695,7 @@ namespace Chess
 
             if (mChessGame.IsGameOver)
             {
-                // Castling never reports a draw here, whatever mChessGame.IsDraw holds.
-                SetGameOver(mChessGame.WinnerPlayer, false);
+                SetGameOver(mChessGame.WinnerPlayer, mChessGame.IsDraw);
             }
             else
             {
