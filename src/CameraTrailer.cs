@@ -26,17 +26,17 @@ public class CameraTrailer : MonoBehaviour
 
         if (isMoving)
         {
-            // Dividing by timeScale undoes time scaling: at timeScale 0.5, a scaled 0.01 s frame
-            // counts as 0.02 s.
+            // Unscaled time ignores time scaling, so the glide keeps its speed at any timeScale,
+            // 0 included.
             if (isSlowingDown)
-                currentMovementSpeed = currentMovementSpeed - (acceleration * Time.deltaTime / Time.timeScale);
+                currentMovementSpeed = currentMovementSpeed - (acceleration * Time.unscaledDeltaTime);
             else if (currentMovementSpeed < trailerTargetMovementSpeed)
-                currentMovementSpeed = currentMovementSpeed + (acceleration * Time.deltaTime / Time.timeScale);
+                currentMovementSpeed = currentMovementSpeed + (acceleration * Time.unscaledDeltaTime);
             // Stops the slowdown at zero and caps any overshoot past the target speed.
             currentMovementSpeed = Mathf.Clamp(currentMovementSpeed, 0, trailerTargetMovementSpeed);
 
             if (currentMovementSpeed != 0)
-                this.transform.position = this.transform.position + new Vector3(0, -currentMovementSpeed, 0) * Time.deltaTime / Time.timeScale;
+                this.transform.position = this.transform.position + new Vector3(0, -currentMovementSpeed, 0) * Time.unscaledDeltaTime;
         }
     }
 }

@@ -48,6 +48,14 @@ public class JobTests : GameTest
         Assert.False(pawn.gameObject.activeSelf);
         Assert.Equal(PieceType.Queen, At("d5").Type);
         Assert.Null(At("d8"));
+
+        VisualPiece queen = Scene.PieceAt(3, 4, 0);
+        Scene.BoardManager.PieceMoveSpeed = 2f;
+        Move("b1", "c3");
+        Move("a7", "a6");
+        Move("c3", "d5");
+        Assert.False(queen.gameObject.activeSelf);
+        Assert.IsType<KnightPiece>(At("d5"));
     }
 
     [Fact]
@@ -158,6 +166,7 @@ public class JobTests : GameTest
         Assert.Equal(PieceColor.White, Game.CurrentPlayer);
         Assert.Single(Game.FindAllPieces(PieceColor.Black), p => !p.FirstMove);
         Assert.Equal(16, Game.FindAllPieces(PieceColor.White).Count);
+        Assert.Equal(new PawnPiece(PieceColor.White, 0, 1, 0).GetPoint(), new PawnPiece(PieceColor.Black, 0, 6, 0).GetPoint());
     }
 
     [Fact]
@@ -224,6 +233,10 @@ public class JobTests : GameTest
         float speeding = trailer.position.y;
         Run("wait 1");
         Assert.Equal(1f, speeding - trailer.position.y, 2);
+        Time.timeScale = 0f;
+        Run("wait 1");
+        Assert.Equal(2f, speeding - trailer.position.y, 2);
+        Time.timeScale = 1f;
 
         Run("key Space", "wait 1");
         float stopped = trailer.position.y;
@@ -268,6 +281,7 @@ public class JobTests : GameTest
         Run("click b1 0");
         Assert.True(Lit("a3", MoveType.Can) && Lit("c3", MoveType.Can));
         Assert.True(Lit("b3", MoveType.Can, 1) && Lit("b2", MoveType.Can, 2) && Lit("d1", MoveType.Can, 1));
+        Assert.False(Tile("b3").gameObject.activeSelf || Tile("e1", 1).gameObject.activeSelf);
         Run("click c1 0");
         Assert.True(Lit("c2", MoveType.Can, 1) && Lit("b1", MoveType.Can, 1) && Lit("d1", MoveType.Can, 1));
         Assert.False(Tile("d2", 1).gameObject.activeSelf);

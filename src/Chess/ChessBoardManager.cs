@@ -627,6 +627,13 @@ namespace Chess
             // While a promotion choice is pending, the turn is not passed. EndPromotionSelection
             // does the hand-off after the popup closes.
             bool endTurn = !isPromotionAvailable;
+            // A victim whose die delay has not run out yet is taken off now, before the attacker
+            // takes its square and before a new move can replace mCurrentOpponentPiece.
+            if (mCurrentOpponentPiece != null)
+            {
+                CancelInvoke("DestroyPiece");
+                DestroyPiece();
+            }
             mChessGame.Play(mCurrentPiece, mCurrentVisualPiece, mVisualTile, endTurn);
             SetCheckState(mChessGame.CheckState);
 
@@ -974,9 +981,9 @@ namespace Chess
                     break;
             }
 
-            // Board data and visibility for the captured piece are cleared only after the die
-            // animation time has passed. Until then, the Board cell still holds the opponent
-            // piece.
+            // Board data and visibility for the captured piece are cleared after the die
+            // animation time has passed, or in EndPlay if the attacker lands sooner. Until then,
+            // the Board cell still holds the opponent piece.
             Invoke("DestroyPiece", time);
 
             return time;

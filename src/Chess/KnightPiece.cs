@@ -91,12 +91,12 @@ namespace Chess
 
         /// <summary>
         /// Jumps combining a level change with a row change while the column stays fixed. A jump
-        /// landing on an empty square recurses, so a second jump is added from there: moveCount 0
-        /// at the start, 1 after one jump, and at 2 the call returns.
+        /// landing on an empty square recurses with moveCount 1, and that call returns at once, so
+        /// no second jump is added.
         /// </summary>
         private void FrontalMovesCheck(int NewLevel, int NewRow, int NewColumn, MoveType[,,] movable, ChessGame chessGame, PieceColor ownColor, int moveCount)
         {
-            if (moveCount > 1) //Only 2 squares allowed
+            if (moveCount > 0) //Only 1 jump allowed
                 return;
             int nextLevel;
             int nextRow;
@@ -111,8 +111,6 @@ namespace Chess
             movableOrHaveEnemy = InnerMoveCheck(nextColumn, nextRow, nextLevel, movable, chessGame, ownColor);
             if (movableOrHaveEnemy)
             {
-                // Chained jumps are marked in the same movable array, so a square two jumps away
-                // shows up as a reachable move.
                 FrontalMovesCheck(nextLevel, nextRow, nextColumn, movable, chessGame, ownColor, moveCount + 1);
             }
             nextLevel = NewLevel - 2;
@@ -180,7 +178,7 @@ namespace Chess
         /// </summary>
         private void SidewaysMovesCheck(int NewLevel, int NewRow, int NewColumn, MoveType[,,] movable, ChessGame chessGame, PieceColor ownColor, int moveCount)
         {
-            if (moveCount > 1) //Only 2 squares allowed
+            if (moveCount > 0) //Only 1 jump allowed
                 return;
             int nextLevel;
             int nextRow;

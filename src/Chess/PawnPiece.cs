@@ -18,7 +18,7 @@ namespace Chess
 
         /// <summary>
         /// Value grows 0.25 per row of advance. Example: a white pawn on row 6 scores 1 + 6 * 0.25
-        /// = 2.5; a black pawn on row 1 scores 1 + (8 - 1) * 0.25 = 2.75.
+        /// = 2.5; a black pawn on row 1 scores 1 + (7 - 1) * 0.25 = 2.5.
         /// </summary>
         public override float GetPoint()
         {
@@ -30,7 +30,7 @@ namespace Chess
             }
             else
             {
-                distance = 8 - GetPosition().row;
+                distance = 7 - GetPosition().row;
             }
 
             float additionalPoint = distance * 0.25f;

@@ -118,6 +118,7 @@ namespace UnityEngine
 
         public static float timeScale = 1f;
         public static float deltaTime { get { return frameTime * timeScale; } }
+        public static float unscaledDeltaTime { get { return frameTime; } }
         public static float time { get { return (float)gameTime; } }
         public static float unscaledTime { get { return (float)unscaledGameTime; } }
 

@@ -363,6 +363,11 @@ namespace UnityEngine
             Engine.invokes.Add((this, methodName, Time.gameTime + time));
         }
 
+        public void CancelInvoke(string methodName)
+        {
+            Engine.invokes.RemoveAll(i => i.owner == this && i.methodName == methodName);
+        }
+
         public static void print(object message)
         {
             Debug.Log(message);
