@@ -629,11 +629,8 @@ namespace Chess
             bool endTurn = !isPromotionAvailable;
             // A victim whose die delay has not run out yet is taken off now, before the attacker
             // takes its square and before a new move can replace mCurrentOpponentPiece.
-            if (mCurrentOpponentPiece != null)
-            {
-                CancelInvoke("DestroyPiece");
-                DestroyPiece();
-            }
+            CancelInvoke("DestroyPiece");
+            DestroyPiece();
             mChessGame.Play(mCurrentPiece, mCurrentVisualPiece, mVisualTile, endTurn);
             SetCheckState(mChessGame.CheckState);
 
