@@ -80,8 +80,6 @@ namespace Chess
         // printScores: To check how scores are being calculated and prints it
         private float CalculateMoveScore(AiPossibleMove possibleMove, bool printScores = false)
         {
-            bool printCalculations = printScores;
-
             if (printScores)
             {
                 print("Printing scores for " + possibleMove.ToString());
@@ -94,14 +92,14 @@ namespace Chess
 
             score += CalculateCaptureScore(possibleMove);
             
-            if (printCalculations)
+            if (printScores)
             {
                 print("Capture score: " + CalculateCaptureScore(possibleMove));
             }
 
             score += CalculateScholarsMateProtection(possibleMove);
 
-            if (printCalculations)
+            if (printScores)
             {
                 print("Scholar's Mate protection score: " + CalculateScholarsMateProtection(possibleMove));
             }
@@ -122,14 +120,14 @@ namespace Chess
             {
                 score += CalculateEscapingFromDangerousSquareScore(possibleMove);
 
-                if (printCalculations)
+                if (printScores)
                 {
                     print("Escaping from dangerous square score: " + CalculateEscapingFromDangerousSquareScore(possibleMove));
                 }
 
                 // Threat and king bonuses apply only when no other piece of ours is currently
                 // attacked.
-                if (WillHisFriendsBeSafe(possibleMove, printCalculations))
+                if (WillHisFriendsBeSafe(possibleMove, printScores))
                 {
                     if (WillWeImmobilizeEnemyKing(possibleMove))
                     {
@@ -146,7 +144,7 @@ namespace Chess
 
                     score += CalculateThreatingEnemyPieceScore(possibleMove);
 
-                    if (printCalculations)
+                    if (printScores)
                     {
                         print("Enemy threat score: " + CalculateThreatingEnemyPieceScore(possibleMove));
                     }
@@ -163,7 +161,7 @@ namespace Chess
                 // Example: moving a 5-point piece onto an attacked square subtracts 5.5.
                 score -= CalculateAvoidingScore(possibleMove);
 
-                if (printCalculations)
+                if (printScores)
                 {
                     print("Avoiding score: " + CalculateAvoidingScore(possibleMove));
                 }
@@ -230,8 +228,7 @@ namespace Chess
                 // Relies on a piece standing at dst for every Take move.
                 Piece p = mChessGame.GetPiece(destAiPosition);
                 // Example: capturing a 3-point piece scores 6.0.
-                float tempForceMoveScore = p.GetPoint() * CO_VALUE_FOR_CAPTURING_PIECE;
-                return tempForceMoveScore;
+                return p.GetPoint() * CO_VALUE_FOR_CAPTURING_PIECE;
             }
             return 0.0f;
         }
@@ -245,7 +242,6 @@ namespace Chess
         // Calculates score after an ally piece escapes from dangerous square
         private float CalculateEscapingFromDangerousSquareScore(AiPossibleMove possibleMove)
         {
-            AiPosition originPos = possibleMove.src;
             // Counts only when the source is attacked now and the destination stays safe with the
             // piece actually placed there. Example: a 5-point piece escaping scores 6.0.
             if (!IsPositionSafe(possibleMove.src, possibleMove.piece))
@@ -700,8 +696,7 @@ namespace Chess
 
         public override string ToString()
         {
-            string str = piece.ToString() + " Src: " + src.ToString() + " Dst: " + dst.ToString() + " " + moveType.ToString();
-            return str;
+            return piece.ToString() + " Src: " + src.ToString() + " Dst: " + dst.ToString() + " " + moveType.ToString();
         }
     }
 }

@@ -90,11 +90,9 @@ namespace Chess
 
         public bool BoundaryCheck(int col, int row, int level)
         {
-            bool r = (col >= 0 && col < 8) &&
+            return (col >= 0 && col < 8) &&
                 (row >= 0 && row < 8) &&
                 (level >= 0 && level < ChessGame.LevelCount);
-
-            return r;
         }
 
         /// <summary>
