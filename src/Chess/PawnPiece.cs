@@ -228,11 +228,11 @@ namespace Chess
                 return;
             // A white pawn takes en passant only from row 4 onto row 5; black from row 3 onto row
             // 2.
-            int enPr = ownColor == PieceColor.White ? 4 : 3;//Enemy row
-            int myR = ownColor == PieceColor.White ? 5 : 2;//My Row
+            int enemyRow = ownColor == PieceColor.White ? 4 : 3;
+            int targetRow = ownColor == PieceColor.White ? 5 : 2;
             Tile thisTile = chessGame.Board[l, r, c];
 
-            if (r == enPr)
+            if (r == enemyRow)
             {
                 if (!thisTile.HasPiece)
                     return;
@@ -244,9 +244,9 @@ namespace Chess
                 // just made its double step qualifies.
                 if (!thisTile.Piece.TwoSquareMoved)
                     return;
-                if (chessGame.Board[l, myR, c].HasPiece)
+                if (chessGame.Board[l, targetRow, c].HasPiece)
                     return;
-                movable[l, myR, c] = MoveType.EnPassant;
+                movable[l, targetRow, c] = MoveType.EnPassant;
                 // Side effect on the game: the pawn to remove is stored while moves are computed,
                 // so a later move query can overwrite it.
                 chessGame.EnPassantPawn = thisTile.Piece;
